@@ -1,0 +1,163 @@
+using System;
+using Timer = System.Timers.Timer;
+
+namespace Scheduler
+{
+    public class PeriodicSchedules: Timer
+    {
+        public enum ExecutionType
+        {
+            Minutely,
+            Hourly,
+            Daily,
+            Weekly,
+            Monthly,
+            Yearly
+        }
+
+        private DateTime executionStartDate;
+        private ICurrentTime currentTime;
+        private ExecutionType executionType;
+
+        /// <summary>
+        /// Returns the milliseconds from now to the next repeat of the given type, or -1 for an
+        /// unknown type. Monthly and yearly lengths depend on now: from 31 January, AddMonths(1)
+        /// gives 28 or 29 February, so the interval is 28 or 29 days.
+        /// </summary>
+        public double GetInterval(ExecutionType executionType,  DateTime now)
+        {
+            DateTime scheduled;
+
+            switch (executionType)
+            {
+                case ExecutionType.Minutely:
+                    scheduled = now.AddMinutes(1);
+                    break;
+                case ExecutionType.Hourly:
+                    scheduled = now.AddHours(1);
+                    break;
+                case ExecutionType.Daily:
+                    scheduled = now.AddDays(1);
+                    break;
+                case ExecutionType.Weekly:
+                    scheduled = now.AddDays(7);
+                    break;
+                case ExecutionType.Monthly:
+                    scheduled = now.AddMonths(1);
+                    break;
+                case ExecutionType.Yearly:
+                    scheduled = now.AddYears(1);
+                    break;
+                default:
+                    return -1;
+            }
+
+            var interval = scheduled.Subtract(now);
+            return interval.TotalMilliseconds;
+        }
+
+        public PeriodicSchedules(int hour, int minute, int second, ExecutionType executionType) : this(DateTime.Now.Year,
+            DateTime.Now.Month,
+            DateTime.Now.Day,
+            hour,
+            minute,
+            second,
+            executionType,
+            new CurrentTime())
+        {
+        }
+
+        /// <summary>
+        /// The clock is read once per date part, so a call that crosses midnight can mix parts from
+        /// different days.
+        /// </summary>
+        public PeriodicSchedules(int hour, int minute, int second, ExecutionType executionType, ICurrentTime currentTime)
+            : this(currentTime.GetCurrentDateTime().Year,
+            currentTime.GetCurrentDateTime().Month,
+            currentTime.GetCurrentDateTime().Day,
+            hour,
+            minute,
+            second,
+            executionType,
+            currentTime)
+        {
+        }
+
+        public PeriodicSchedules(int year, int month, int day, int hour, int minute, int second, ExecutionType executionType) 
+            :this(new DateTime(year,
+                                  month,
+                                  day,
+                                  hour,
+                                  minute,
+                                  second),
+                    executionType, 
+                    new CurrentTime())
+        {
+        }
+
+        public PeriodicSchedules(int year, int month, int day, int hour, int minute, int second, ExecutionType executionType, ICurrentTime currentTime)
+            : this(new DateTime(year,
+                                    month,
+                                    day,
+                                    hour,
+                                    minute,
+                                    second),
+                    executionType,
+                    currentTime)
+        {
+        }
+
+        public PeriodicSchedules(DateTime executionStartDate, ExecutionType executionType) : this(executionStartDate,
+            executionType,
+            new CurrentTime())
+        {
+        }
+
+        public PeriodicSchedules(DateTime executionStartDate, ExecutionType executionType, ICurrentTime currentTime)
+        {
+            this.executionType = executionType;
+            this.currentTime = currentTime;
+            this.executionStartDate = executionStartDate;
+
+            // A start time already reached is rolled forward by whole repeats to the first one
+            // after now. A start time of exactly now also counts as reached and waits one full
+            // repeat.
+            if(currentTime.GetCurrentDateTime() >= executionStartDate)
+                Interval = GetFixedStartDate(executionStartDate, currentTime.GetCurrentDateTime(), executionType)
+                    .Subtract(currentTime.GetCurrentDateTime())
+                    .TotalMilliseconds;
+            else
+                Interval = executionStartDate.Subtract(currentTime.GetCurrentDateTime()).TotalMilliseconds;
+            // The timer starts here, before the handler below is attached.
+            Enabled = true;
+            Elapsed += PeriodicSchedules_Elapsed;
+        }
+
+        /// <summary>
+        /// After each firing, the next wait is measured from the clock's time at that moment. Any
+        /// delay in handling therefore shifts all later firings.
+        /// </summary>
+        private void PeriodicSchedules_Elapsed(object sender, EventArgs e)
+        {
+            Interval = GetInterval(executionType, currentTime.GetCurrentDateTime());
+        }
+
+        /// <summary>
+        /// Steps the stored start date forward one repeat at a time until it passes now, then
+        /// returns it. The field is changed in place, not the parameter. With a start far in the
+        /// past and a minutely type, this can take many iterations.
+        /// </summary>
+        private DateTime GetFixedStartDate(DateTime executionStart, DateTime now, ExecutionType executionType)
+        {
+            if (executionStartDate > now)
+                throw new Exception("now can't be smaller then the execution date ");
+
+            while (executionStartDate <= now)
+            {
+                executionStartDate = executionStartDate.AddMilliseconds(GetInterval(executionType, executionStartDate));
+            }
+
+            return executionStartDate;
+        }
+    }
+}
