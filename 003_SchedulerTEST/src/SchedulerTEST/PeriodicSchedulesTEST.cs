@@ -10,9 +10,9 @@ namespace SchedulerTEST
         public void OneHourEarlierInterval()
         {
             SchedulerTest.CurrentTime mycurrenttime = new SchedulerTest.CurrentTime(new DateTime(2007,5,30,15,0,0));
-            // The schedule time of 14:00 is one hour before the injected 15:00; this test pins the
-            // interval at one hour all the same.
-            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(14,0,0,Scheduler.PeriodicSchedules.ExecutionType.WaronSchedulerStop,mycurrenttime);
+            // The schedule time of 14:00 is one hour before the injected 15:00; run hourly, 15:00
+            // counts as reached, so the next run is 16:00, one hour away.
+            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(14,0,0,Scheduler.PeriodicSchedules.ExecutionType.Hourly,mycurrenttime);
             Console.WriteLine(myperiodicschedule.Interval.ToString());
             // Interval is compared in milliseconds: 60 * 60 * 1000 = 3600000 for one hour.
             Assert.AreEqual(3600000d, myperiodicschedule.Interval);
@@ -21,7 +21,7 @@ namespace SchedulerTEST
         public void OneHourLaterInterval()
         {
             SchedulerTest.CurrentTime mycurrenttime = new SchedulerTest.CurrentTime(new DateTime(2007, 5, 30, 13, 0, 0));
-            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(14, 0, 0, Scheduler.PeriodicSchedules.ExecutionType.WaronSchedulerStop, mycurrenttime);
+            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(14, 0, 0, Scheduler.PeriodicSchedules.ExecutionType.Hourly, mycurrenttime);
             Console.WriteLine(myperiodicschedule.Interval.ToString());
             Assert.AreEqual(3600000d, myperiodicschedule.Interval);
         }
@@ -29,7 +29,7 @@ namespace SchedulerTEST
         public void OneMinuteLaterInterval()
         {
             SchedulerTest.CurrentTime mycurrenttime = new SchedulerTest.CurrentTime(new DateTime(2007, 5, 30, 13, 0, 0));
-            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(13, 1, 0, Scheduler.PeriodicSchedules.ExecutionType.WaronSchedulerStop, mycurrenttime);
+            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(13, 1, 0, Scheduler.PeriodicSchedules.ExecutionType.Hourly, mycurrenttime);
             Console.WriteLine(myperiodicschedule.Interval.ToString());
             // One minute is 60 * 1000 = 60000 milliseconds, from 13:00 to the scheduled 13:01.
             Assert.AreEqual(60000d, myperiodicschedule.Interval);
@@ -40,7 +40,7 @@ namespace SchedulerTEST
             SchedulerTest.CurrentTime mycurrenttime = new SchedulerTest.CurrentTime(new DateTime(2007, 5, 30, 13, 0, 0));
             // The start date of 2006-01-01 is before the injected 2007-05-30, and the expected
             // interval is still the one hour up to 14:00 that day.
-            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(2006,1,1,14, 0, 0, Scheduler.PeriodicSchedules.ExecutionType.WaitforSchedulerStop, mycurrenttime);
+            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(2006,1,1,14, 0, 0, Scheduler.PeriodicSchedules.ExecutionType.Daily, mycurrenttime);
             Assert.AreEqual(3600000d, myperiodicschedule.Interval);
         }
 
