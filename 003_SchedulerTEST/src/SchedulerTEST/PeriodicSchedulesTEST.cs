@@ -43,6 +43,35 @@ namespace SchedulerTEST
             Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(2006,1,1,14, 0, 0, Scheduler.PeriodicSchedules.ExecutionType.Daily, mycurrenttime);
             Assert.AreEqual(3600000d, myperiodicschedule.Interval);
         }
+        [Test]
+        public void FiresAndWaitsOneRepeatAfterFiring()
+        {
+            // The constructor and real clock that the console program uses.
+            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(DateTime.Now.AddMilliseconds(300), Scheduler.PeriodicSchedules.ExecutionType.Minutely);
+            System.Threading.ManualResetEventSlim fired = new System.Threading.ManualResetEventSlim();
+            myperiodicschedule.Elapsed += (sender, e) => fired.Set();
+            Assert.IsTrue(fired.Wait(5000));
+            // The library's own handler runs first and sets the wait to the next minute.
+            Assert.AreEqual(60000d, myperiodicschedule.Interval);
+            myperiodicschedule.Dispose();
+        }
+        [Test]
+        public void GetIntervalRules()
+        {
+            SchedulerTest.CurrentTime mycurrenttime = new SchedulerTest.CurrentTime(new DateTime(2007, 5, 30, 13, 0, 0));
+            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(14, 0, 0, Scheduler.PeriodicSchedules.ExecutionType.Monthly, mycurrenttime);
+            // A month from 31 January ends on the last day of February: 28 days in 2007, 29 in 2008.
+            Assert.AreEqual(28 * 86400000d, myperiodicschedule.GetInterval(Scheduler.PeriodicSchedules.ExecutionType.Monthly, new DateTime(2007, 1, 31)));
+            Assert.AreEqual(29 * 86400000d, myperiodicschedule.GetInterval(Scheduler.PeriodicSchedules.ExecutionType.Monthly, new DateTime(2008, 1, 31)));
+            Assert.AreEqual(-1d, myperiodicschedule.GetInterval((Scheduler.PeriodicSchedules.ExecutionType)99, new DateTime(2008, 1, 31)));
+        }
+        [Test]
+        public void StartOfExactlyNowWaitsOneRepeat()
+        {
+            SchedulerTest.CurrentTime mycurrenttime = new SchedulerTest.CurrentTime(new DateTime(2007, 5, 30, 13, 0, 0));
+            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(13, 0, 0, Scheduler.PeriodicSchedules.ExecutionType.Daily, mycurrenttime);
+            Assert.AreEqual(86400000d, myperiodicschedule.Interval);
+        }
 
     }
 }
