@@ -46,14 +46,13 @@ namespace SchedulerTEST
         [Test]
         public void FiresAndWaitsOneRepeatAfterFiring()
         {
-            // The constructor and real clock that the console program uses.
-            Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(DateTime.Now.AddMilliseconds(300), Scheduler.PeriodicSchedules.ExecutionType.Minutely);
-            System.Threading.ManualResetEventSlim fired = new System.Threading.ManualResetEventSlim();
+            using System.Threading.ManualResetEventSlim fired = new System.Threading.ManualResetEventSlim();
+            // The constructor and real clock that the console program uses; disposed first, even when an assertion fails.
+            using Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(DateTime.Now.AddMilliseconds(300), Scheduler.PeriodicSchedules.ExecutionType.Minutely);
             myperiodicschedule.Elapsed += (sender, e) => fired.Set();
             Assert.IsTrue(fired.Wait(5000));
             // The library's own handler runs first and sets the wait to the next minute.
             Assert.AreEqual(60000d, myperiodicschedule.Interval);
-            myperiodicschedule.Dispose();
         }
         [Test]
         public void GetIntervalRules()
