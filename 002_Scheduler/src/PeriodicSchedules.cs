@@ -1,4 +1,5 @@
 using System;
+using System.Timers;
 using Timer = System.Timers.Timer;
 
 namespace Scheduler
@@ -18,6 +19,12 @@ namespace Scheduler
         private DateTime executionStartDate;
         private ICurrentTime currentTime;
         private ExecutionType executionType;
+
+        /// <summary>
+        /// Raised at each run. The timer waits at most int.MaxValue ms (about 24.8 days), so a
+        /// longer wait wakes it early, and it only waits again for the rest.
+        /// </summary>
+        public new event ElapsedEventHandler Elapsed;
 
         /// <summary>
         /// Returns the milliseconds from now to the next repeat of the given type, or -1 for an
@@ -56,10 +63,7 @@ namespace Scheduler
             return interval.TotalMilliseconds;
         }
 
-        public PeriodicSchedules(int hour, int minute, int second, ExecutionType executionType) : this(DateTime.Now.Year,
-            DateTime.Now.Month,
-            DateTime.Now.Day,
-            hour,
+        public PeriodicSchedules(int hour, int minute, int second, ExecutionType executionType) : this(hour,
             minute,
             second,
             executionType,
@@ -67,17 +71,8 @@ namespace Scheduler
         {
         }
 
-        /// <summary>
-        /// The clock is read once per date part, so a call that crosses midnight can mix parts from
-        /// different days.
-        /// </summary>
         public PeriodicSchedules(int hour, int minute, int second, ExecutionType executionType, ICurrentTime currentTime)
-            : this(currentTime.GetCurrentDateTime().Year,
-            currentTime.GetCurrentDateTime().Month,
-            currentTime.GetCurrentDateTime().Day,
-            hour,
-            minute,
-            second,
+            : this(new DateTime(DateOnly.FromDateTime(currentTime.GetCurrentDateTime()), new TimeOnly(hour, minute, second)),
             executionType,
             currentTime)
         {
@@ -130,16 +125,25 @@ namespace Scheduler
                 Interval = executionStartDate.Subtract(currentTime.GetCurrentDateTime()).TotalMilliseconds;
             // The timer starts here, before the handler below is attached.
             Enabled = true;
-            Elapsed += PeriodicSchedules_Elapsed;
+            base.Elapsed += PeriodicSchedules_Elapsed;
         }
 
         /// <summary>
         /// After each firing, the next wait is measured from the clock's time at that moment. Any
         /// delay in handling therefore shifts all later firings.
+        /// A wake before the run is due waits for the rest and raises nothing.
         /// </summary>
-        private void PeriodicSchedules_Elapsed(object sender, EventArgs e)
+        private void PeriodicSchedules_Elapsed(object sender, ElapsedEventArgs e)
         {
-            Interval = GetInterval(executionType, currentTime.GetCurrentDateTime());
+            DateTime now = currentTime.GetCurrentDateTime();
+            if (now < executionStartDate)
+            {
+                Interval = executionStartDate.Subtract(now).TotalMilliseconds;
+                return;
+            }
+            Interval = GetInterval(executionType, now);
+            executionStartDate = now.AddMilliseconds(Interval);
+            Elapsed?.Invoke(sender, e);
         }
 
         /// <summary>

@@ -55,6 +55,22 @@ namespace SchedulerTEST
             Assert.AreEqual(60000d, myperiodicschedule.Interval);
         }
         [Test]
+        public void WakeBeforeTheRunRaisesNothingAndWaitsForTheRest()
+        {
+            SchedulerTest.CurrentTime mycurrenttime = new SchedulerTest.CurrentTime(new DateTime(2007, 5, 30, 13, 0, 0));
+            using System.Threading.ManualResetEventSlim woke = new System.Threading.ManualResetEventSlim();
+            // A monthly run 40 days away is past the longest wait the timer takes, so it wakes early.
+            using Scheduler.PeriodicSchedules myperiodicschedule = new Scheduler.PeriodicSchedules(new DateTime(2007, 7, 9, 13, 0, 0), Scheduler.PeriodicSchedules.ExecutionType.Monthly, mycurrenttime);
+            bool fired = false;
+            myperiodicschedule.Elapsed += (sender, e) => fired = true;
+            // The timer's own event, raised after the library's handler has run.
+            ((System.Timers.Timer)myperiodicschedule).Elapsed += (sender, e) => woke.Set();
+            myperiodicschedule.Interval = 1; // wakes it early now
+            Assert.IsTrue(woke.Wait(5000));
+            Assert.IsFalse(fired);
+            Assert.AreEqual(40 * 86400000d, myperiodicschedule.Interval);
+        }
+        [Test]
         public void GetIntervalRules()
         {
             SchedulerTest.CurrentTime mycurrenttime = new SchedulerTest.CurrentTime(new DateTime(2007, 5, 30, 13, 0, 0));
